@@ -143,8 +143,9 @@ public static class Game {
 	/// </summary>
 	public static void BuildMainMenu ()
 	{
-		Make ("Camera", null);
+		GameObject camera = Make ("Camera", null);
 		MainMenu m = Menu = Make<MainMenu> ("MainMenu", null);
+		m.MenuCamera = camera;
 		m.soundOn = Blank ("soundOn");
 		m.soundOff = Blank ("soundOff");
 		m.Folk = Blank ("Folk");

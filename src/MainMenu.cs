@@ -13,6 +13,7 @@ public class MainMenu : MonoBehaviour {
 
 	public GameObject Taxi1, Taxi2, Taxi3;
 	public GameObject TaxiSelectionPanel, MainMenuPanel, LevelsPanel, LoadingPanel, ExitPanel, ShopPanel;
+	public GameObject MenuCamera;
 	public GameObject LockTextForTaxi2, LockTextForTaxi3, TaxiLockImage;
 	public Button[] LevelButtons;
 	public Button sound, OnTaxiSelectionPlayButton,BuyButton1,BuyButton2;
@@ -198,7 +199,7 @@ public class MainMenu : MonoBehaviour {
 		if (i == 0) 
 		{
 			ExitPanel.SetActive (false);
-			GameObject.Find ("Camera").SetActive (true);
+			MenuCamera.SetActive (true);
 		}
 		else if(i==1)
 		{

@@ -279,9 +279,11 @@ public class JobTests {
 		menu.ExitPanel.SetActive (true);
 		Game.Tap ("YesOrNoClick", "2");
 		Assert.True (menu.ExitPanel.activeSelf);
+		GameObject camera = GameObject.Find ("Camera");
+		camera.SetActive (false);
 		Game.Tap ("YesOrNoClick", "0");
 		Assert.False (menu.ExitPanel.activeSelf);
-		Assert.NotNull (GameObject.Find ("Camera"));
+		Assert.True (camera.activeSelf);
 		Assert.False (Engine.QuitCalled);
 		Game.Tap ("YesOrNoClick", "1");
 		Assert.True (Engine.QuitCalled);
