@@ -26,7 +26,7 @@ public class MainMenu : MonoBehaviour {
 	public Slider SpeedSlider,HandlingSlider;
 	public Image MusicImage;
 	public Sprite Folk, Rock, Pop;
-	int i = 0;
+	int unlockClickCount = 0;
 
 	private bool isSoundOn = true;
 
@@ -588,13 +588,13 @@ public class MainMenu : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Each call increments the counter i. Only from the 32nd call on (when i &gt; 30) does it
+	/// Each call increments unlockClickCount. Only from the 32nd call on (when it is &gt; 30) does it
 	/// enable levels 2–20 for this session and save both taxis as bought. Level unlocks here are
 	/// not saved to PlayerPrefs.
 	/// </summary>
 	public void UnlockLevelsAndCars()
 	{
-		if (i > 30) 
+		if (unlockClickCount > 30) 
 		{
 			LevelButtons [1].enabled = true;
 			LevelButtons [2].enabled = true;
@@ -618,6 +618,6 @@ public class MainMenu : MonoBehaviour {
 			PlayerPrefs.SetString ("Taxi2Buy", "T");
 			PlayerPrefs.SetString ("Taxi3Buy", "T");
 		}
-		i++;
+		unlockClickCount++;
 	}
 }
